@@ -1,6 +1,7 @@
 // Stand-in for the platform's metadata reader: hands on to System.Reflection.Metadata, reading an
 // assembly's types without loading it.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Metadata;
@@ -40,7 +41,11 @@ namespace JetBrains.Metadata.Reader.API
 
       public MetadataAssembly(MetadataReader reader)
       {
-        myAssemblyName = reader.GetAssemblyDefinition().GetAssemblyName().FullName;
+        // Named in full, as reflection names it, with a neutral culture and a null key token.
+        var name = reader.GetAssemblyDefinition().GetAssemblyName();
+        name.CultureInfo = name.CultureInfo ?? CultureInfo.InvariantCulture;
+        if (name.GetPublicKeyToken() == null) name.SetPublicKeyToken(new byte[0]);
+        myAssemblyName = name.FullName;
         myTypeNames = new string[reader.TypeDefinitions.Count];
         var i = 0;
         foreach (var handle in reader.TypeDefinitions)

@@ -185,8 +185,9 @@ namespace JetBrains.Profiler.Windows.RemoteApi
           }
           if (profile.StartImmediately)
             profile.WriteLine("start " + profile.StartGroup);
-          profile.WriteLine("accepted");
+          // Ready before the answer, so that a process told "accepted" follows every later command.
           myCallbacks.StateChanged(CoreRemoteProfileState.Ready, profile);
+          profile.WriteLine("accepted");
           while (reader.ReadLine() != null)
           {
           }
