@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using JetBrains.Application;
@@ -309,7 +310,10 @@ namespace JetBrains.Standalone.TabWell.Shell.Host
           // Not an assembly of this program.
         }
       }
-      var types = assemblies.SelectMany(GetTypes).ToList();
+      // The parts are the types, loadable on this runtime, of the assemblies built on this platform.
+      var platform = typeof(ShellBasedHost).Assembly.GetName().Name;
+      var types = assemblies.Where(a => a.GetName().Name == platform || a.GetReferencedAssemblies().Any(r => r.Name == platform))
+        .SelectMany(GetTypes).Where(CanLoad).ToList();
       myMarkers = types.Where(t => t.Name == "ZoneMarker" && t.IsDefined(typeof(ZoneMarkerAttribute), false)).ToList();
       Shutdown = new ApplicationShutdownRequests(() => { lock (myQueue) Monitor.PulseAll(myQueue); });
       myServices.AddRange(new object[] {commandLine, this, Shutdown, new ApplicationPackages(assemblies.Select(a => new ApplicationPackage(a.GetName().Name, new[] {a})).ToList())});
@@ -341,9 +345,9 @@ namespace JetBrains.Standalone.TabWell.Shell.Host
         foreach (var hidden in ZonesOf(type, typeof(IHideImplementation<>)))
           myHidden.Add(hidden);
       }
-      foreach (var type in myComponentTypes.Where(t => t.IsDefined(typeof(EnvironmentComponentAttribute), false)).ToList())
+      foreach (var type in Candidates(typeof(object)).Where(t => t.IsDefined(typeof(EnvironmentComponentAttribute), false)).ToList())
         Create(type);
-      foreach (var type in myComponentTypes.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false)).ToList())
+      foreach (var type in Candidates(typeof(object)).Where(t => t.IsDefined(typeof(ShellComponentAttribute), false)).ToList())
         Create(type);
 
       CheckLicense();
@@ -438,6 +442,21 @@ namespace JetBrains.Standalone.TabWell.Shell.Host
         return false;
       var own = type.GetCustomAttribute<ZoneMarkerAttribute>();
       return own == null || own.Zone == null || myZones.Contains(own.Zone);
+    }
+
+    private bool CanLoad(Type type)
+    {
+      try
+      {
+        RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+        return true;
+      }
+      catch (Exception e)
+      {
+        // A type this runtime cannot load (WPF under Mono) is left out.
+        myLogger.LogException(new InvalidOperationException(type + " cannot load and is left out", e));
+        return false;
+      }
     }
 
     private static IEnumerable<Type> GetTypes(Assembly assembly)
