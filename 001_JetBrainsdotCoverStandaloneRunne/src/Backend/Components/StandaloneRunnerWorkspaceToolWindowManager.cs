@@ -67,6 +67,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
         presenter.PresentableNameChanged.Advise(lifetimeDefinition.Lifetime,
           () => { documentWindow.Title = presenter.PresentableName; });
         documentWindow.Content = new EitherControl(view.Control);
+        myWorkspaceIdsMap.Add(lifetimeDefinition.Lifetime, documentWindow, workspaceId);
         documentWindow.Activate();
         // OnBeforeClosed runs before Terminate so the presenter is called while its lifetime-bound
         // content is still alive.
@@ -75,9 +76,6 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
           presenter.OnBeforeClosed();
           lifetimeDefinition.Terminate();
         });
-        // Registered after Activate, so ActiveWorkspaceId can read null for this window until the
-        // entry exists.
-        myWorkspaceIdsMap.Add(lifetimeDefinition.Lifetime, documentWindow, workspaceId);
       }, default(TaskPriority));
     }
 
