@@ -30,7 +30,7 @@ namespace JetBrains.Util
     {
       if (string.IsNullOrWhiteSpace(path) || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
         return null;
-      return new FileSystemPath(path.TrimEnd(Path.DirectorySeparatorChar));
+      return new FileSystemPath(path);
     }
 
     public string FullPath { get; private set; }
