@@ -60,7 +60,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
 
         (dockSite.Resources).Add(AssetResourceKeys.TabbedMdiContainerTabControlHeaderTopMarginNormalThicknessKey, new Thickness(0, 0, 0d, -0.01));
 
-        (dockSite.Resources).Add(AssetResourceKeys.TabbedMdiContainerTabItemBorderNormalCornerRadiusKey, 0);
+        (dockSite.Resources).Add(AssetResourceKeys.TabbedMdiContainerTabItemBorderNormalCornerRadiusKey, new CornerRadius(0));
       });
     }
   }
