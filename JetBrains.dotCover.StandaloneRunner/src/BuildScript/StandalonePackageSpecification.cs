@@ -23,12 +23,12 @@ namespace JetBrains.dotCover.StandaloneRunner.BuildScript
     /// This build step reads only its argument and returns a new array. It writes no state.
     /// </summary>
     [BuildStep]
-    public static SubplatformComponentForPackagingFast[] GetArtifacts(AllAssembliesOnSources allassSrc)
+    public static SubplatformComponentForPackagingFast[] GetArtifacts(AllAssembliesOnSources allAssembliesOnSources)
     {
       // The component is produced only when this subplatform's assemblies are on sources.
       // Otherwise the result is a shared empty array rather than null, so callers can iterate it
       // without a check.
-      return allassSrc.Has(SubplatformName)
+      return allAssembliesOnSources.Has(SubplatformName)
         ? new[]
         {
           new SubplatformComponentForPackagingFast(SubplatformName, new JetPackageMetadata

@@ -14,7 +14,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Startup
   [EnvironmentComponent]
   internal class StandaloneRunnerHostProductInfo : DotCoverHostProductInfo
   {
-    public StandaloneRunnerHostProductInfo(Lifetime lifetime, HostInfo hostInfo, ApplicationPackages apppkgs, ILogger logger) : base(lifetime, hostInfo, apppkgs, logger)
+    public StandaloneRunnerHostProductInfo(Lifetime lifetime, HostInfo hostInfo, ApplicationPackages applicationPackages, ILogger logger) : base(lifetime, hostInfo, applicationPackages, logger)
     {
     }
   }

@@ -31,8 +31,8 @@ namespace JetBrains.dotCover.StandaloneRunner.Startup
           new InstalledShellLink(linkName, InstallationTargetDirRoot.CommonPrograms, RelativePath.Empty, executablePath.Name))
       };
 
-      var list = new List<InstalledRegistryKey>();
-      var list1 = new List<InstalledRegistryValue>();
+      var registryKeyList = new List<InstalledRegistryKey>();
+      var registryValueList = new List<InstalledRegistryValue>();
 
       // A macro reference resolved by the installer, so the paths below point at the installed
       // location, not the build output.
@@ -45,20 +45,20 @@ namespace JetBrains.dotCover.StandaloneRunner.Startup
       // file being opened.
       var openCommand = string.Format("\"{0}\" \"%1\"", targetRoot.Combine(executablePath.Name).FullPath);
 
-      list.Add(new InstalledRegistryKey(RegistryHive.HKLM, snapshotProgIdKey));
+      registryKeyList.Add(new InstalledRegistryKey(RegistryHive.HKLM, snapshotProgIdKey));
       // The default value of the ProgID key is the type name shown for snapshot files.
-      list1.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotProgIdKey, string.Empty, "dotCover Snapshot"));
-      list1.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotProgIdKey / DefaultIconPath, string.Empty, snapshotIconPath));
-      list1.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotProgIdKey / OpenCommandPath, string.Empty, openCommand));
+      registryValueList.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotProgIdKey, string.Empty, "dotCover Snapshot"));
+      registryValueList.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotProgIdKey / DefaultIconPath, string.Empty, snapshotIconPath));
+      registryValueList.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotProgIdKey / OpenCommandPath, string.Empty, openCommand));
 
       // The default value of Software\Classes\.dcvr names the ProgID, which associates snapshot
       // files with this program.
       var snapshotClassesKey = ClassesKey/".dcvr";
-      list.Add(new InstalledRegistryKey(RegistryHive.HKLM, snapshotClassesKey));
-      list1.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotClassesKey, string.Empty, executablePath.Name));
+      registryKeyList.Add(new InstalledRegistryKey(RegistryHive.HKLM, snapshotClassesKey));
+      registryValueList.Add(new InstalledRegistryValue(RegistryHive.HKLM, snapshotClassesKey, string.Empty, executablePath.Name));
 
-      registryKeys = list.ToArray();
-      registryValues = list1.ToArray();
+      registryKeys = registryKeyList.ToArray();
+      registryValues = registryValueList.ToArray();
     }
   }
 }

@@ -156,7 +156,7 @@ namespace JetBrains.Common.UnitTesting.ControlKindProviders.RemoteApi.Measure
         /// </summary>
         public bool Accept(IAcceptParameters parameters)
         {
-            var returnValue = AcceptIntermal(parameters);
+            var returnValue = AcceptInternal(parameters);
 
             if (myLogger.IsVersboseEnabled())
             {
@@ -183,7 +183,7 @@ namespace JetBrains.Common.UnitTesting.ControlKindProviders.RemoteApi.Measure
         /// Runs under the lock so the decision matches the state a profile sees if it becomes ready
         /// right after.
         /// </summary>
-        private bool AcceptIntermal(IAcceptParameters parameters)
+        private bool AcceptInternal(IAcceptParameters parameters)
         {
             var p = parameters as IMeasureAcceptParameters;
             if (p == null)
