@@ -23,7 +23,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Options
   /// Nested under the General page as an automation child aligned with its parent, ordered by
   /// Sequence 1.
   /// </summary>
-  [DotCoverOptionsPageAttribute(PageId, "StandaloneIconsTheme", null, ParentId = "StandaloneGeneral", NestingType = OptionPageNestingType.AutomationChild, IsAlignedWithParent = true, Sequence = 1)]
+  [DotCoverOptionsPage(PageId, "StandaloneIconsTheme", null, ParentId = DotCoverGeneralOptionsPage.PageId, NestingType = OptionPageNestingType.AutomationChild, IsAlignedWithParent = true, Sequence = 1)]
   internal class DotCoverIconsThemeOptionsPage : CustomSimpleOptionsPage
   {
     /// <summary>

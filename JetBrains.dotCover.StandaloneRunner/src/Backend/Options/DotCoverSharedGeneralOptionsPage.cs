@@ -11,7 +11,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Options
   /// there; the constructor only forwards to the base.
   /// </summary>
   [DotCoverOptionsPage("SharedGeneralOptionsPage", "SharedGeneralOptionsPage", null,
-    NestingType = OptionPageNestingType.BaseSubPage, Sequence = 0, ParentId = "StandaloneGeneral")]
+    NestingType = OptionPageNestingType.BaseSubPage, Sequence = 0, ParentId = DotCoverGeneralOptionsPage.PageId)]
   public class DotCoverSharedGeneralOptionsPage : SharedGeneralOptionsPageBase
   {
     public DotCoverSharedGeneralOptionsPage(Lifetime lifetime, OptionsSettingsSmartContext optionsSettingsSmartContext,

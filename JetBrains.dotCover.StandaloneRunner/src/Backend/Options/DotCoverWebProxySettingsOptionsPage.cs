@@ -6,7 +6,7 @@ using JetBrains.DataFlow;
 
 namespace JetBrains.dotCover.StandaloneRunner.Backend.Options
 {
-  [DotCoverOptionsPage(PageId, "Web Proxy Settings", typeof (OptionsThemedIcons.ConnectionSettings), ParentId = "StandaloneEnvironment", HelpKeyword = "Reference__Options__Environment__Web_Proxy_Settings")]
+  [DotCoverOptionsPage(PageId, "Web Proxy Settings", typeof (OptionsThemedIcons.ConnectionSettings), ParentId = DotCoverEnvironmentOptionsPage.PageId, HelpKeyword = "Reference__Options__Environment__Web_Proxy_Settings")]
   internal class DotCoverWebProxySettingsOptionsPage : WebProxySettingsPageBase
   {
     /// <summary>
