@@ -21,16 +21,13 @@ namespace JetBrains.dotCover.StandaloneRunner.Startup
 
     private static void CloseSplashScreen(SplashScreen splash)
     {
-      Action setZeroTimeOnClose = null;
       try
       {
         splash.Close(TimeSpan.FromSeconds(0.3));
       }
       catch
       {
-        if (setZeroTimeOnClose == null)
-          setZeroTimeOnClose = () => splash.Close(TimeSpan.Zero);
-        Logger.CatchSilent(setZeroTimeOnClose);
+        Logger.CatchSilent(() => splash.Close(TimeSpan.Zero));
       }
     }
   }

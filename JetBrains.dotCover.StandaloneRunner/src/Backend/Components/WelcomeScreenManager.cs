@@ -75,7 +75,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
 
       // A nested lifetime ends either when the shell lifetime ends or when this window closes.
       // Window-scoped subscriptions therefore don't outlive the page.
-      var lifetimeDefinition = DataFlow.Lifetimes.Define(myLifetime);
+      var lifetimeDefinition = Lifetimes.Define(myLifetime);
       var window = myDockingManager.CreateDocumentWindow(lifetimeDefinition.Lifetime, "Welcome");
       window.Content = new EitherControl(welcomeScreenControl);
       window.Activate();
@@ -84,11 +84,11 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
       window.Frame.Closed.Advise(lifetimeDefinition.Lifetime, lifetimeDefinition.Terminate);
     }
 
-    public void LaunchNewProfile(ProfileGroup @group)
+    public void LaunchNewProfile(ProfileGroup group)
     {
       // A null group means no profile type was chosen, so the cover routine receives no
       // configuration.
-      if (@group == null)
+      if (group == null)
       {
         myCoverApplicationRoutine.CoverApplication(null);
         return;
@@ -123,9 +123,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
 
     public void Profile(ProfileConfiguration configuration)
     {
-      ICoverageConfiguration configurationToProfile = new CoverageConfiguration(configuration);
-      myCoverRoutine.RunConfiguration(configurationToProfile);
-
+      myCoverRoutine.RunConfiguration(new CoverageConfiguration(configuration));
     }
 
     public void Open(FileSystemPath path, ProfileConfiguration configuration)

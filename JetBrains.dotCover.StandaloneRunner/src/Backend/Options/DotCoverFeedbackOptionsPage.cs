@@ -10,7 +10,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Options
   /// Child of Environment, ordered after General by Sequence 1.
   /// </summary>
   [DotCoverOptionsPage(PageId, "Feedback", typeof (UsageStatisticsThemedIcons.ProductUsagePage),
-    ParentId = DotCoverEnvironmentOptionsPage.PageId, Sequence = 1d, HelpKeyword = "Reference__Options__Environment__Feedback")]
+    ParentId = DotCoverEnvironmentOptionsPage.PageId, Sequence = 1, HelpKeyword = "Reference__Options__Environment__Feedback")]
   internal class DotCoverFeedbackOptionsPage : ProductFeedbackPageBase
   {
     /// <summary>
