@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using JetBrains.Common.UnitTesting.ControlKindProviders.ControlKindProviders.DotNetCoreTests;
 using JetBrains.Common.UnitTesting.ControlKindProviders.RemoteApi.Measure;
 using JetBrains.DataFlow;
 using JetBrains.ProjectModel;
@@ -81,8 +80,7 @@ namespace JetBrains.Common.UnitTesting.ControlKindProviders.ControlKindProviders
           throw new ArgumentOutOfRangeException();
       }
 
-      var processedRunSettings = InProcDataCollectorXmlProcessor.AddDataCollector(runSettings, aqn, myCodebase);
-      return processedRunSettings;
+      return InProcDataCollectorXmlProcessor.AddDataCollector(runSettings, aqn, myCodebase);
     }
 
     public int Priority
@@ -114,7 +112,7 @@ namespace JetBrains.Common.UnitTesting.ControlKindProviders.ControlKindProviders
 
       // The entry is tied to the run's lifetime and goes away when the run ends.
       myRegisteredRuns.Add(run.Lifetime, run, mode);
-      return JetBrains.Util.Lazy.Of(ControlKindSettings.ApiFirst);
+      return Lazy.Of(ControlKindSettings.ApiFirst);
     }
   }
 
