@@ -19,8 +19,8 @@ namespace JetBrains.Common.UnitTesting.ControlKindProviders.ControlKindProviders
 
     public VanillaMsTestEventsProvider(Lifetime lifetime)
     {
-      myBeforeTestCaseStarted = new Signal<Pair<IUnitTestRun, string>>(lifetime, "RemoteApiControlKindProvider.BeforeTestCaseStarted");
-      myAfterTestCaseEnded = new Signal<IUnitTestRun>(lifetime, "RemoteApiControlKindProvider.AfterTestCaseEnded");
+      myBeforeTestCaseStarted = new Signal<Pair<IUnitTestRun, string>>(lifetime, "VanillaMsTestEventsProvider.BeforeTestCaseStarted");
+      myAfterTestCaseEnded = new Signal<IUnitTestRun>(lifetime, "VanillaMsTestEventsProvider.AfterTestCaseEnded");
     }
 
     public void Subscribe(IUnitTestRun run, System.Action<string> onTestStarted, System.Action onTestEnded)
