@@ -61,7 +61,6 @@ namespace Tests
       }.Concat(extra), Logger.GetLogger("Tests"));
     }
 
-    // C1, C3, C4
     [Fact]
     public void RunsGoToTheHighestPriorityProviderThatTakesThemOnceTheLaunchIsRunning()
     {
@@ -102,7 +101,6 @@ namespace Tests
       Assert.Equal(0, low.Asked);
     }
 
-    // C4
     [Fact]
     public void OutOfProcessRunsAreApiFirstInAnyMode()
     {
@@ -127,7 +125,6 @@ namespace Tests
       Assert.Equal(ControlKindSettings.ApiFirst, provider.GetSettings(run));
     }
 
-    // C3
     [Fact]
     public void MsTestEventsDriveTheController()
     {
@@ -158,7 +155,6 @@ namespace Tests
       }
     }
 
-    // C5
     [Fact]
     public void MsTestEventsReachOnlyTheSubscribersOfTheirRun()
     {

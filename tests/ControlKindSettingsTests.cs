@@ -7,7 +7,6 @@ namespace Tests
 {
   public class ControlKindSettingsTests
   {
-    // C7
     [Fact]
     public void ApiExplicitNeedsAnEndPointAndEqualityIsByKindAndEndPoint()
     {

@@ -15,7 +15,6 @@ namespace Tests
     private readonly DotNetCoreTestControlKindProvider myProvider = new DotNetCoreTestControlKindProvider(Logger.GetLogger("Tests"));
     private readonly UnitTestLaunch myLaunch = new UnitTestLaunch(Lifetimes.Define().Lifetime);
 
-    // C2
     [Fact]
     public void RegisteredRunsGetTheCollectorAndNoParallelization()
     {

@@ -29,7 +29,6 @@ namespace Tests
       return item.Type.Name + (item.Children.Count == 0 ? "" : "(" + string.Join(" ", item.Children.Select(Menu)) + ")");
     }
 
-    // R2
     [Fact]
     public void LogFileIsWrittenAtTheLevelGivenAndNotWithoutIt()
     {
@@ -57,7 +56,6 @@ namespace Tests
       }
     }
 
-    // R3
     [Fact]
     public void TheRunnersPolicyRefusesTheLicenseShowsTheDialogAndShutsDown()
     {
@@ -80,7 +78,6 @@ namespace Tests
       Assert.True(host.Lifetime.IsTerminated);
     }
 
-    // R4, R9
     [Fact]
     public void ComponentsLoadInActiveZonesAndTheMainMenuIsBuiltFromTheGroups()
     {
@@ -109,7 +106,6 @@ namespace Tests
       Assert.Equal("InternalStandaloneActionGroup(InternalActionGroup)", Menu(mainMenu.Children[2]));
     }
 
-    // R10
     [Fact]
     public void FileExitRequestsANormalShutdown()
     {

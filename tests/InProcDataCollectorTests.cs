@@ -29,7 +29,6 @@ namespace Tests
       return output.ToString().Replace(Environment.NewLine, ";");
     }
 
-    // C8
     [Fact]
     public void CollectorsStartAndStopMeasuringPerTest()
     {

@@ -17,7 +17,6 @@ namespace Tests
       public void SetStartImmediately(string groupName) { StartGroup = groupName; }
     }
 
-    // C6
     [Fact]
     public void ReadyProcessesFollowCommandsAndGetAFinalSaveWhenTheLifetimeEnds()
     {

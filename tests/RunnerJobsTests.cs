@@ -103,7 +103,6 @@ namespace Tests
       return threading.Queued.Single();
     }
 
-    // R5
     [Fact]
     public void AnExistingSnapshotOpensAfterTheDelayOtherwiseTheWelcomeScreenShows()
     {
@@ -125,7 +124,6 @@ namespace Tests
       }
     }
 
-    // R6
     [Fact]
     public void WelcomeActionsRunEditAndOpen()
     {
@@ -162,7 +160,6 @@ namespace Tests
       Assert.DoesNotContain("Run configuration", Log());
     }
 
-    // R7
     [Fact]
     public void HistoryRecordsConfigurationsAndSnapshots()
     {
@@ -183,7 +180,6 @@ namespace Tests
       Assert.Equal(new[] {second, null, null}, manager.Snapshots.Select(s => s.Configuration));
     }
 
-    // R8
     [Fact]
     public void WorkspacesOpenAsTabsThatFollowTheirPresenter()
     {
@@ -210,7 +206,6 @@ namespace Tests
       Assert.DoesNotContain(window, docking.Windows);
     }
 
-    // R11
     [Fact]
     public void OnlyTheRunnersOptionPagesAreListedAndTheIconsThemePreviewFollowsTheSetting()
     {
@@ -234,7 +229,6 @@ namespace Tests
       Assert.Null(preview.Value);
     }
 
-    // R12, R13
     [Fact]
     public void ThemingTakesSystemColorsAndTheUpdatesPageIsDisabled()
     {
@@ -246,7 +240,6 @@ namespace Tests
       Assert.False(Get<StandaloneRunnerUpdatesPageComponent>().IsEnabled.Value);
     }
 
-    // R15
     [Fact]
     public void PackagingGivesOneComponentOnlyWhenTheSubplatformIsOnSources()
     {
@@ -259,7 +252,6 @@ namespace Tests
       Assert.Empty(StandalonePackageSpecification.GetArtifacts(new AllAssembliesOnSources(new JetBrains.Util.Dotnet.TargetFrameworkIds.SubplatformName[0])));
     }
 
-    // R16
     [Fact]
     public void TheLicensedEntityTakesItsGuidFromTheRunnersPackage()
     {

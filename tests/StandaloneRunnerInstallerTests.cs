@@ -7,7 +7,6 @@ namespace Tests
 {
   public class StandaloneRunnerInstallerTests
   {
-    // R14
     [Fact]
     public void InstallerDataHasTheProgramsShortcutAndTheSnapshotAssociation()
     {
